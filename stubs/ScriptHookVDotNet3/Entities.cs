@@ -124,13 +124,15 @@ namespace GTA
             }
             if (!IsAlive) return;
 
-            Vector3 to = target ?? (fleeFrom == null ? position : position + (position - fleeFrom.position));
+            // A fleeing ped runs toward a point far off on the side away from the one it flees.
+            Vector3 away = fleeFrom == null ? Vector3.Zero : position - fleeFrom.position;
+            Vector3 to = target ?? position + away * (1000f / System.Math.Max(away.DistanceTo(Vector3.Zero), 0.01f));
             float distance = position.DistanceTo(to);
             float step = RunSpeed * ms / 1000f;
             if (distance <= step)
             {
                 position = to;
-                if (target != null) target = null;
+                target = null;
             }
             else
             {

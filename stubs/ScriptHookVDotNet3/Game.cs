@@ -76,9 +76,9 @@ namespace GTA
         public static void ShootSingleBullet(Vector3 start, Vector3 end, int damage, WeaponHash weapon, Ped owner, bool audible, bool invisible, bool perfectAccuracy, float speed)
         {
             Ped hit = GetAllPeds().FirstOrDefault(p => p.IsAlive && p.Bones[Bone.SkelHead].Position.DistanceTo(end) < 0.01f);
-            string result = hit == null ? "missed" : damage >= 100 ? "killed " + hit : "hit " + hit;
-            Console.WriteLine($"[shot] {weapon} from {start}: {result}");
-            if (hit != null && damage >= 100) hit.Kill();
+            bool kills = hit != null && damage >= 100;
+            Console.WriteLine($"[shot] {weapon} from {start}: " + (hit == null ? "missed" : (kills ? "killed " : "hit ") + hit));
+            if (kills) hit.Kill();
         }
 
         public static Ped[] GetAllPeds()
