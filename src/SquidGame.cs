@@ -343,11 +343,14 @@ public class SquidGame : Script
         string soundFile = "scripts\\SquidGame\\RedLightGreenLight.mp3";
         if (File.Exists(soundFile))
         {
+            // Each green light stops and disposes the previous playback before starting a new one;
+            // ResetGame disposes the last.
+            output?.Dispose();
+            wave?.Dispose();
+            volumeStream?.Dispose();
             wave = new Mp3FileReader(soundFile);
             volumeStream = new WaveChannel32(wave);
             volumeStream.Volume = 1.0f; // You can still change volume here
-            // Each green light starts a new playback; ResetGame disposes the objects held in these
-            // fields.
             output = new DirectSoundOut();
             output.Init(volumeStream);
             output.Play();
@@ -647,8 +650,8 @@ public class SquidGame : Script
                 }
             }
             // Independently, red light never lasts more than 15000 ms from its start, even with
-            // peds still moving.
-            if (currentTime - redLightStartTime >= RED_LIGHT_TIMEOUT)
+            // peds still moving; an all-clear in this same check has already ended it.
+            if (redLight && currentTime - redLightStartTime >= RED_LIGHT_TIMEOUT)
             {
                 greenLight = true;  // Move to next phase / your desired state
                 redLight = false;
