@@ -367,8 +367,7 @@ public class SquidGame : Script
 
     private Prop CreateProp(string propName, Vector3 pos, Vector3 rotation)
     {
-        Prop prop = World.CreateProp(propName, pos, rotation, false, false);
-        return prop;
+        return World.CreateProp(propName, pos, rotation, false, false);
     }
     private void SpawnRandomPedsInArea(Vector3 corner1, Vector3 corner2, int amount)
     {
@@ -419,9 +418,7 @@ public class SquidGame : Script
             {
                 ped.ResetOpacity();
 
-                pedInfos[ped] = new PedInfo
-                {
-                };
+                pedInfos[ped] = new PedInfo();
             }
         }
     }
