@@ -384,7 +384,7 @@ public class SquidGame : Script
             Vector3 spawnPos = new Vector3(x, y, fixedZ);
 
             // Spawn heading matches game1Heading so peds face the same way as the player.
-            Ped ped = World.CreateRandomPed(spawnPos, 105f);
+            Ped ped = World.CreateRandomPed(spawnPos, game1Heading);
             if (ped != null && ped.Exists())
             {
                 // Only peds that really spawned are tracked, so fewer than the chosen amount may
