@@ -180,10 +180,11 @@ public class SquidGame : Script
         }
 
         // Spawn peds in area
-        Vector3 p = new Vector3(1691f, 3230f, 41f);
-        Vector3 s = new Vector3(1706f, 3268f, 41f);
-        // Peds are scattered uniformly over the rectangle between p and s, all at p's height.
-        SpawnRandomPedsInArea(p, s, playerAmount); // pass in parameters (p, s and playerAmount) 
+        Vector3 spawnCorner1 = new Vector3(1691f, 3230f, 41f);
+        Vector3 spawnCorner2 = new Vector3(1706f, 3268f, 41f);
+        // Peds are scattered uniformly over the rectangle between the two corners, all at the first
+        // corner's height.
+        SpawnRandomPedsInArea(spawnCorner1, spawnCorner2, playerAmount); // pass in parameters (spawnCorner1, spawnCorner2 and playerAmount) 
 
         ResetSniperTimers();
 
